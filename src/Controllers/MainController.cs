@@ -3,6 +3,21 @@ using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
 
+public enum GameStatus {
+    MainMenu,
+    OnGame,
+    OnStageClear,
+    GameOver,
+    WatchingAds
+}
+
+public enum InfoTextType {
+    TapToStart,
+    TapToContinue,
+    TapToSet,
+    TapScreen
+}
+
 public class MainController : MonoBehaviour {
     private const string bestLevelKey = "blk";
     private const string playWithoutAdsCountKey = "pwack";
