@@ -17,7 +17,7 @@ namespace UnityEngine {
         public static T Instantiate<T>(T original) where T : Object {
             Dictionary<Object, Object> cloneMap = new Dictionary<Object, Object>();
             GameObject copy = ((GameObject)(Object)original).cloneTree(cloneMap);
-            foreach (Object one in cloneMap.Values.ToList()) {
+            foreach (Object one in cloneMap.Values) {
                 for (Type type = one.GetType(); type != null; type = type.BaseType) {
                     foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
                         Object value = field.GetValue(one) as Object;
