@@ -72,7 +72,7 @@ namespace UnityEngine {
         }
 
         internal IEnumerable<MonoBehaviour> behaviours() {
-            return components.OfType<MonoBehaviour>().ToList();
+            return components.OfType<MonoBehaviour>();
         }
 
         internal GameObject cloneTree(Dictionary<Object, Object> pCloneMap) {
