@@ -87,7 +87,7 @@ namespace UnityEngine {
             copy.transform = (Transform)pCloneMap[transform];
             sceneObjects.Add(copy);
             for (int i = 0; i < transform.childCount; i++)
-                transform.GetChild(i).gameObject.cloneTree(pCloneMap).transform.SetParent(copy.transform);
+                transform.GetChild(i).gameObject.cloneTree(pCloneMap).transform.SetParent(copy.transform, false);
             return copy;
         }
     }
@@ -136,11 +136,26 @@ namespace UnityEngine {
         }
 
         public void SetParent(Transform parent) {
+            SetParent(parent, true);
+        }
+
+        // Keeping the world position keeps the world scale too: the local scale then takes out the new parent's.
+        public void SetParent(Transform parent, bool worldPositionStays) {
+            Vector3 scale = worldScale();
             if (this.parent != null)
                 this.parent.children.Remove(this);
             this.parent = parent;
             if (parent != null)
                 parent.children.Add(this);
+            if (worldPositionStays) {
+                Vector3 parentScale = parent != null ? parent.worldScale() : new Vector3(1, 1, 1);
+                localScale = new Vector3(scale.x / parentScale.x, scale.y / parentScale.y, scale.z / parentScale.z);
+            }
+        }
+
+        private Vector3 worldScale() {
+            Vector3 parentScale = parent != null ? parent.worldScale() : new Vector3(1, 1, 1);
+            return new Vector3(localScale.x * parentScale.x, localScale.y * parentScale.y, localScale.z * parentScale.z);
         }
 
         internal override Component cloneFor(GameObject pOwner) {

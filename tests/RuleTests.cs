@@ -129,12 +129,14 @@ public class StringDisplayerTests : GameTest {
     [Fact]
     public void shownNumberReusesDigitImagesAndHidesTheRest() {
         GameObject panel = new GameObject("panel");
+        panel.transform.localScale = new Vector3(2.7f, 2.7f, 1f);
         StringDisplayer displayer = new StringDisplayer(panel);
         displayer.loadCharImages(1);
         float digitWidth = 30f * 23f / 40f;
 
         Assert.Equal(3 * digitWidth, displayer.displayIntNumber(120, 23f, TextDirection.right), 3);
         Assert.Equal("120", spritesShown(panel));
+        Assert.Equal(1f, panel.transform.GetChild(2).localScale.x);
         Assert.True(panel.transform.GetChild(0).GetComponent<RectTransform>().anchoredPosition.x < panel.transform.GetChild(2).GetComponent<RectTransform>().anchoredPosition.x);
 
         Assert.Equal(digitWidth, displayer.displayIntNumber(7, 23f, TextDirection.right), 3);

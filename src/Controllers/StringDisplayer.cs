@@ -53,7 +53,7 @@ public class StringDisplayer {
             if (i >= charImageList.Count) {
                 GameObject charImage = new GameObject("digit" + i);
                 charImage.AddComponent<Image>();
-                charImage.transform.SetParent(panel.transform);
+                charImage.transform.SetParent(panel.transform, false);
                 charImageList.Add(charImage);
             }
             charImageList[i].SetActive(true);

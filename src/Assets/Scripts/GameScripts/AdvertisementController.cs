@@ -10,7 +10,11 @@ public class AdvertisementController {
     private static ADFailDelegate failDelegate;
 
     public  static void initAdvertisement(string appleAppStoreId, string googlePlayStoreId) {
+#if UNITY_IOS
+        Advertisement.Initialize(appleAppStoreId);
+#else
         Advertisement.Initialize(googlePlayStoreId);
+#endif
     }
 
     public static bool isRewardVideoReady() {
