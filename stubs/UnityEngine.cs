@@ -141,21 +141,25 @@ namespace UnityEngine {
 
         // Keeping the world position keeps the world scale too: the local scale then takes out the new parent's.
         public void SetParent(Transform parent, bool worldPositionStays) {
-            Vector3 scale = worldScale();
+            Vector3 scale = worldScale(this);
             if (this.parent != null)
                 this.parent.children.Remove(this);
             this.parent = parent;
             if (parent != null)
                 parent.children.Add(this);
             if (worldPositionStays) {
-                Vector3 parentScale = parent != null ? parent.worldScale() : new Vector3(1, 1, 1);
+                Vector3 parentScale = worldScale(parent);
                 localScale = new Vector3(scale.x / parentScale.x, scale.y / parentScale.y, scale.z / parentScale.z);
             }
         }
 
-        private Vector3 worldScale() {
-            Vector3 parentScale = parent != null ? parent.worldScale() : new Vector3(1, 1, 1);
-            return new Vector3(localScale.x * parentScale.x, localScale.y * parentScale.y, localScale.z * parentScale.z);
+        // The scene's root, a null parent, has scale one.
+        private static Vector3 worldScale(Transform pTransform) {
+            if (pTransform == null)
+                return new Vector3(1, 1, 1);
+            Vector3 parentScale = worldScale(pTransform.parent);
+            Vector3 scale = pTransform.localScale;
+            return new Vector3(scale.x * parentScale.x, scale.y * parentScale.y, scale.z * parentScale.z);
         }
 
         internal override Component cloneFor(GameObject pOwner) {
