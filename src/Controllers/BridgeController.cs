@@ -84,7 +84,7 @@ public class BridgeController : MonoBehaviour {
     }
 
     public Vector2 getEndPosition() {
-        float angleInRad = transformController.getAngle() * 0.017453292f;
+        float angleInRad = transformController.getAngle() * Mathf.Deg2Rad;
         Vector2 startPos = transformController.getPosition();
         return new Vector2(
             startPos.x + bridgeLength * Mathf.Cos(angleInRad),
