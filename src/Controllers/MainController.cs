@@ -65,7 +65,7 @@ public class MainController : MonoBehaviour {
     //변수
     private int curLevel = 1;
     private readonly int maxPlayWithoutAdsCount = 20;
-    private readonly float rotatSpeed = -100;
+    private readonly float rotatingSpeed = -100;
     private readonly float canvasWidth = 400f;
     private readonly float canvasXStart = -200f;
     private readonly float canvasXEnd = 200f;
@@ -432,7 +432,7 @@ public class MainController : MonoBehaviour {
             curBrdgCtrl.gameObject.transform.SetParent(bridgeCanvas.transform);
             curBrdgCtrl.setStartPosition(startPosX, startPosY, 0.3f);
             curBrdgCtrl.setAngle(180f, 0.3f);
-            TimerController.setTimeout(0.3f, false, () => { curBrdgCtrl.startRotating(rotatSpeed); });
+            TimerController.setTimeout(0.3f, false, () => { curBrdgCtrl.startRotating(rotatingSpeed); });
         } else {
             handleGameOver();
         }
