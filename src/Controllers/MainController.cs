@@ -296,15 +296,8 @@ public class MainController : MonoBehaviour {
 
                 if (invalidEndX < availableStartX || invalidStartX > availableEndX) {
                     if (availableStartX > invalidStartX) {
-                        float tempFloatForSwap1;
-                        float tempFloatForSwap2;
-
-                        tempFloatForSwap1 = availableStartX;
-                        tempFloatForSwap2 = availableEndX;
-                        availableStartX = invalidStartX;
-                        availableEndX = invalidEndX;
-                        invalidStartX = tempFloatForSwap1;
-                        invalidEndX = tempFloatForSwap2;
+                        (availableStartX, invalidStartX) = (invalidStartX, availableStartX);
+                        (availableEndX, invalidEndX) = (invalidEndX, availableEndX);
                     }
                 } else {
                     availableStartX = Mathf.Min(availableStartX, invalidStartX);
@@ -334,9 +327,7 @@ public class MainController : MonoBehaviour {
 
             float distance = Mathf.Abs(Vector2.Distance(new Vector2(pPosX, pPosY), new Vector2(nextX, nextY)));
 
-            float temp_X = posXStart + bridgeThick * 2 * i;
-
-            drawOneBridge(temp_X, posYStart, distance, 90);
+            drawOneBridge(posXStart + bridgeThick * 2 * i, posYStart, distance, 90);
 
             pPosX = nextX;
             pPosY = nextY;
@@ -344,9 +335,7 @@ public class MainController : MonoBehaviour {
 
         float lastBrdgLength = Mathf.Abs(Vector2.Distance(new Vector2(pPosX, pPosY), new Vector2(destPosX, destPosY)));
 
-        float finVal_X = posXStart + bridgeThick * 2 * pointCount;
-
-        drawOneBridge(finVal_X, posYStart, lastBrdgLength, 90);
+        drawOneBridge(posXStart + bridgeThick * 2 * pointCount, posYStart, lastBrdgLength, 90);
 
 
         curBrdgCtrl = null;
