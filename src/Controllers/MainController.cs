@@ -279,13 +279,13 @@ public class MainController : MonoBehaviour {
         destCircleImage.GetComponent<TransformController>().setPosition(destPosX, destPosY, 0.5f);
         destCircleImage.GetComponent<Image>().color = ColorManager.getNextPastelColor();
 
-        float pPosX = departPosX;
-        float pPosY = departPosY;
+        float prevPosX = departPosX;
+        float prevPosY = departPosY;
         float posYOffset = (posYEnd - posYStart) / (pointCount + 1);
 
         for (int i = 0; i < pointCount; i++) {
-            float availableStartX = Mathf.Max(posXStart, pPosX - canvasWidth / 8f);
-            float availableEndX = Mathf.Min(posXEnd, pPosX + canvasWidth / 8f);
+            float availableStartX = Mathf.Max(posXStart, prevPosX - canvasWidth / 8f);
+            float availableEndX = Mathf.Min(posXEnd, prevPosX + canvasWidth / 8f);
 
             float invalidStartX = 0;
             float invalidEndX = 0;
@@ -325,15 +325,15 @@ public class MainController : MonoBehaviour {
             if (posYEnd < nextY)
                 nextY = posYEnd;
 
-            float distance = Mathf.Abs(Vector2.Distance(new Vector2(pPosX, pPosY), new Vector2(nextX, nextY)));
+            float distance = Mathf.Abs(Vector2.Distance(new Vector2(prevPosX, prevPosY), new Vector2(nextX, nextY)));
 
             drawOneBridge(posXStart + bridgeThick * 2 * i, posYStart, distance, 90);
 
-            pPosX = nextX;
-            pPosY = nextY;
+            prevPosX = nextX;
+            prevPosY = nextY;
         }
 
-        float lastBrdgLength = Mathf.Abs(Vector2.Distance(new Vector2(pPosX, pPosY), new Vector2(destPosX, destPosY)));
+        float lastBrdgLength = Mathf.Abs(Vector2.Distance(new Vector2(prevPosX, prevPosY), new Vector2(destPosX, destPosY)));
 
         drawOneBridge(posXStart + bridgeThick * 2 * pointCount, posYStart, lastBrdgLength, 90);
 
